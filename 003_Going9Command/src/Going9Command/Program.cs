@@ -9,7 +9,7 @@ using Ini;
 
 namespace Going9Command
 {
-	class Program
+	public class Program
 	{
 		const int CSIDL_COMMON_PROGRAMS = 0x17;
 
@@ -585,7 +585,7 @@ namespace Going9Command
 		/// <summary>
 		/// Check Default(1) is Going9 IME.
 		/// </summary>
-		static bool CheckIME_Preload()
+		public static bool CheckIME_Preload()
 		{
 			string v1;
 			string IME_File;
@@ -629,7 +629,7 @@ namespace Going9Command
 		/// <summary>
 		/// Make Default(1) is Going9 IME when Going9 first installed.
 		/// </summary>
-		static void ChangeIME_Preload()
+		public static void ChangeIME_Preload()
 		{
 			string v1, v2;
 

@@ -1,3 +1,4 @@
+using System;
 using Going9Command;
 
 namespace Go9Util
@@ -21,6 +22,14 @@ namespace Go9Util
         public static void ChangeIME_Preload()
         {
             Program.ChangeIME_Preload();
+        }
+
+        /// <summary>
+        /// Seconds since 1970-01-01 UTC.
+        /// </summary>
+        public static long ConvertDateTimeToUnixTimestamp(DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
     }
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Data.Common;
 using System.Data.SQLite;
-using Go9Util.Go9Data;
 
 namespace ObriVex.Library
 {

@@ -90,7 +90,7 @@ namespace ObriVex.Library
                                 }
                             }
                         }
-                        MessageBox.Show("符號表資料已經成功匯出到 " + s.FileName, "匯出成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show("片語資料已經成功匯出到 " + s.FileName, "匯出成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                     catch (Exception ex)
                     {

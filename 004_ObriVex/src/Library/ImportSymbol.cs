@@ -55,7 +55,7 @@ namespace ObriVex.Library
                 OpenFileDialog SearchOpenFileDialog = new OpenFileDialog();
                 SearchOpenFileDialog.Filter = "txt files (*.txt)|*.txt";
                 SearchOpenFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                SearchOpenFileDialog.Title = "請選擇片語資料備份檔";
+                SearchOpenFileDialog.Title = "請選擇符號表資料備份檔";
                 SearchOpenFileDialog.FileName = "Going9Backup_Symbol.txt";
                 if (SearchOpenFileDialog.ShowDialog() == DialogResult.OK)
                 {

@@ -5,6 +5,7 @@ using System.Data.SQLite;
 using System.Data.Common;
 using System.Windows.Forms;
 using CSharpShareCode;
+using Go9Util;
 using System.Text;
 
 namespace ObriVex.Library

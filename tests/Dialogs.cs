@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Going9.Tests
+{
+    /// <summary>
+    /// Answers the dialogs that a call shows, as its user would: a file dialog gets the next file
+    /// name typed in and is accepted, a message box is answered with its cancel button (OK, or No).
+    /// Mono's dialogs are forms in Application.OpenForms, so a timer on the same thread reaches them.
+    /// </summary>
+    public class Dialogs
+    {
+        public readonly List<string> Shown = new List<string>();
+        readonly Queue<string> m_files;
+
+        public Dialogs(params string[] files)
+        {
+            m_files = new Queue<string>(files);
+        }
+
+        public T Answer<T>(Func<T> call)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate { AnswerOpenDialog(); };
+            timer.Start();
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        public void Answer(Action call)
+        {
+            Answer(() => { call(); return 0; });
+        }
+
+        void AnswerOpenDialog()
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+            if (dialog == null)
+                return;
+            // The file name box is the plain combo box that does not hold a filter such as "(*.txt)".
+            var name = All(dialog).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
+            if (name != null)
+            {
+                Shown.Add("file: " + dialog.Text);
+                if (m_files.Count == 0)
+                {
+                    ((Button)dialog.CancelButton).PerformClick();
+                    return;
+                }
+                name.Text = m_files.Dequeue();
+                ((Button)dialog.AcceptButton).PerformClick();
+            }
+            else
+            {
+                var field = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Shown.Add(dialog.Text + ": " + (field == null ? "" : field.GetValue(dialog)));
+                ((Button)(dialog.CancelButton ?? dialog.AcceptButton)).PerformClick();
+            }
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}

@@ -99,7 +99,7 @@ namespace Going9.Tests
             using (Process process = Process.Start(info))
             {
                 var output = process.StandardOutput.ReadToEndAsync();
-                if (!process.WaitForExit(120000))
+                if (!process.WaitForExit(60000))
                 {
                     process.Kill();
                     throw new TimeoutException(exe + " did not end");
@@ -113,8 +113,28 @@ namespace Going9.Tests
             return Run("Going9Command.exe", args);
         }
 
+        Process m_server;
+
+        /// <summary>Starts the update server stand-in on the files under root and points http_proxy at it.</summary>
+        public void Serve(string root)
+        {
+            var info = new ProcessStartInfo("python3", "\"" + Path.Combine(RepoDir, "stubs", "UpdateServer", "serve.py") + "\" \"" + root + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            m_server = Process.Start(info);
+            m_server.BeginErrorReadLine();
+            string port = m_server.StandardOutput.ReadLine().Split(' ').Last();
+            Env["http_proxy"] = "http://127.0.0.1:" + port;
+            Env["no_proxy"] = "";
+        }
+
         public void Dispose()
         {
+            if (m_server != null && !m_server.HasExited)
+                m_server.Kill();
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }

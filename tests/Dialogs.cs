@@ -42,7 +42,7 @@ namespace Going9.Tests
 
         void AnswerOpenDialog()
         {
-            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+            Form dialog = TopDialog();
             if (dialog == null)
                 return;
             // The file name box is the plain combo box that does not hold a filter such as "(*.txt)".
@@ -60,10 +60,22 @@ namespace Going9.Tests
             }
             else
             {
-                var field = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                Shown.Add(dialog.Text + ": " + (field == null ? "" : field.GetValue(dialog)));
+                Shown.Add(dialog.Text + ": " + TextOf(dialog));
                 ((Button)(dialog.CancelButton ?? dialog.AcceptButton)).PerformClick();
             }
+        }
+
+        /// <summary>The modal dialog on top, if one is open.</summary>
+        public static Form TopDialog()
+        {
+            return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+        }
+
+        /// <summary>What a dialog says: a Mono message box keeps its text in a field, other dialogs in labels.</summary>
+        public static string TextOf(Form dialog)
+        {
+            var field = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            return field != null ? (string)field.GetValue(dialog) : string.Join(" ", dialog.Controls.OfType<Label>().Select(l => l.Text));
         }
 
         static IEnumerable<Control> All(Control parent)

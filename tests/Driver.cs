@@ -31,11 +31,10 @@ namespace Going9.Tests
 
         static void Act()
         {
-            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f.Name != "Form1");
+            Form dialog = Dialogs.TopDialog();
             if (dialog != null)
             {
-                var text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                Console.WriteLine("dialog " + dialog.Name + ": " + (text != null ? text.GetValue(dialog) : string.Join(" ", dialog.Controls.OfType<Label>().Select(l => l.Text))));
+                Console.WriteLine("dialog " + dialog.Name + ": " + Dialogs.TextOf(dialog));
                 if (dialog.Name == "RebootPromptDlg")
                     ((Button)(s_actions.Dequeue() == "yes" ? dialog.AcceptButton : dialog.CancelButton)).PerformClick();
                 else

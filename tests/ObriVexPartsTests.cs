@@ -11,20 +11,8 @@ using Xunit;
 
 namespace Going9.Tests
 {
-    public class ObriVexPartsTests : IDisposable
+    public partial class ObriVexTests
     {
-        readonly string m_dir = Path.Combine(Path.GetTempPath(), "obrivex-" + Guid.NewGuid().ToString("N"));
-
-        public ObriVexPartsTests()
-        {
-            Directory.CreateDirectory(m_dir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(m_dir, true);
-        }
-
         [Fact]
         public void DataVerifier_AcceptsOnlyFullWidthKeysThatFitThePhrase()
         {
@@ -43,7 +31,6 @@ namespace Going9.Tests
         {
             string path = Path.Combine(m_dir, name);
             File.Copy("/bin/sleep", path);
-            Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
             return Process.Start(new ProcessStartInfo(path, "60") { UseShellExecute = false });
         }
 

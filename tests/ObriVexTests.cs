@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Going9.Tests
 {
-    public class ObriVexTests : IDisposable
+    public partial class ObriVexTests : IDisposable
     {
         readonly string m_dir = Path.Combine(Path.GetTempPath(), "obrivex-" + Guid.NewGuid().ToString("N"));
 

@@ -13,7 +13,6 @@ namespace Going9.Tests
             string path = Path.Combine(folder, name);
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(Sandbox.RepoDir, "stubs", "bin", name), path);
-            box.Script(path, File.ReadAllText(path));
             return path;
         }
 

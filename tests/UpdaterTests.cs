@@ -81,6 +81,21 @@ namespace Going9.Tests
             }
         }
 
+        [Fact]
+        public void LaterRun_ShowsTheWindowAndUpdates()
+        {
+            using (var box = Machine())
+            {
+                File.Delete(Path.Combine(box.InstallDir, "UpdateFile", "DelayUpdateRecord"));
+                File.WriteAllText(Path.Combine(box.InstallDir, "UpdateFile", "UpdateRecord.log"), Base + "\r\n");
+
+                string output = Updater(box, "update,no");
+
+                Assert.Contains("list: 請將您的電腦連上網際網路，按下「更新」按鈕，即可啟 | 動線上更新程式", output);
+                Assert.Equal("package", File.ReadAllText(Path.Combine(box.TempDir, Package)));
+            }
+        }
+
         [Theory]
         [InlineData("no")]
         [InlineData("yes")]

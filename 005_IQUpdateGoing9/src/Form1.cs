@@ -53,7 +53,7 @@ namespace IQUpdateGoing9
             #endregion
 
             #region $檢查其他不正常狀況$
-            if (!CheckFirstTimeLocalFile(delayUpdatefile) || !GetDelayUpdateLogFile(m_InstallDir, delayUpdatefile))
+            if (CheckFirstTimeLocalFile(delayUpdatefile) && !GetDelayUpdateLogFile(m_InstallDir, delayUpdatefile))
             {
                 Close();
                 return;

@@ -114,11 +114,11 @@ namespace Going9.Tests
             {
                 box.Command(command);
                 var values = box.Values("HKLM", Sandbox.RunOnceKey);
-                Assert.Equal(box.InstallDir + @"\TempDir\Going9Command.exe " + step, values[valueName]);
+                Assert.Equal("\"" + box.InstallDir + @"\TempDir\Going9Command.exe"" " + step, values[valueName]);
                 Assert.False(values.ContainsKey("NC9BuildDate"));
 
                 box.Command(command, "20240102");
-                Assert.Equal(box.InstallDir + @"\TempDir\Going9Command.exe SetBuildDate 20240102", box.GetValue("HKLM", Sandbox.RunOnceKey, "NC9BuildDate"));
+                Assert.Equal("\"" + box.InstallDir + @"\TempDir\Going9Command.exe"" SetBuildDate 20240102", box.GetValue("HKLM", Sandbox.RunOnceKey, "NC9BuildDate"));
             }
             using (var box = new Sandbox())
             {

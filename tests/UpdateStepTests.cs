@@ -53,6 +53,12 @@ namespace Going9.Tests
                 Assert.False(File.Exists(Path.Combine(box.TempDir, "DJRegisterDP.dll")));
 
                 Assert.Equal("", box.Command("RegCOMDll", box.InstallDir + @"\Reg\missing.dll"));
+
+                // Each regsvr32 is waited for, so a slow one still unregisters the file it replaces.
+                string slow = box.Script(Path.Combine(box.Root, "slow", "regsvr32.exe"), @"sleep 1; echo ""$1 $(cat ""$(echo ""$2"" | tr '\\' /)"")""");
+                box.Env["PATH"] = Path.GetDirectoryName(slow) + ":" + box.Env["PATH"];
+                File.WriteAllText(Path.Combine(box.TempDir, "DJRegisterDP.dll"), "newer");
+                Assert.Equal("/s/u new\n/s newer\n", box.Command("UpdateCOMDll", dll));
             }
         }
 

@@ -117,12 +117,12 @@ namespace Going9Command
 					{
 						// The numeric prefixes 0_ to 4_ on the value names set the order in which
 						// the scheduled steps are listed.
-						SetRunOnce("1_UDRelateDll", m_updateTempDir + @"\Going9Command.exe UpdateRelateDlls");
+						SetRunOnce("1_UDRelateDll", "\"" + m_updateTempDir + @"\Going9Command.exe"" UpdateRelateDlls");
 						if (args.Length == 2)
 						{
 							// Every WReg_ command writes the same NC9BuildDate value name, so the
 							// last one run decides the build date that is recorded.
-							SetRunOnce("NC9BuildDate", m_updateTempDir + @"\Going9Command.exe SetBuildDate " + args[1]);
+							SetRunOnce("NC9BuildDate", "\"" + m_updateTempDir + @"\Going9Command.exe"" SetBuildDate " + args[1]);
 						}
 					}
 					break;
@@ -148,10 +148,10 @@ namespace Going9Command
 				case "WReg_UDRelateData":
 					if (SetRunOnce("", ""))
 					{
-						SetRunOnce("2_UDRelateData", m_updateTempDir + @"\Going9Command.exe UpdateRelateData");
+						SetRunOnce("2_UDRelateData", "\"" + m_updateTempDir + @"\Going9Command.exe"" UpdateRelateData");
 						if (args.Length == 2)
 						{
-							SetRunOnce("NC9BuildDate", m_updateTempDir + @"\Going9Command.exe SetBuildDate " + args[1]);
+							SetRunOnce("NC9BuildDate", "\"" + m_updateTempDir + @"\Going9Command.exe"" SetBuildDate " + args[1]);
 						}
 					}
 					break;
@@ -184,10 +184,10 @@ namespace Going9Command
 				case "WReg_UDRelateSystem":
 					if (SetRunOnce("", ""))
 					{
-						SetRunOnce("3_UDRelateSystem", m_updateTempDir + @"\Going9Command.exe UpdateRelateSystem");
+						SetRunOnce("3_UDRelateSystem", "\"" + m_updateTempDir + @"\Going9Command.exe"" UpdateRelateSystem");
 						if (args.Length == 2)
 						{
-							SetRunOnce("NC9BuildDate", m_updateTempDir + @"\Going9Command.exe SetBuildDate " + args[1]);
+							SetRunOnce("NC9BuildDate", "\"" + m_updateTempDir + @"\Going9Command.exe"" SetBuildDate " + args[1]);
 						}
 					}
 					break;
@@ -201,10 +201,10 @@ namespace Going9Command
 				case "WReg_UDSkinData":
 					if (SetRunOnce("", ""))
 					{
-						SetRunOnce("4_UDSkinData", m_updateTempDir + @"\Going9Command.exe UpdateSkinData");
+						SetRunOnce("4_UDSkinData", "\"" + m_updateTempDir + @"\Going9Command.exe"" UpdateSkinData");
 						if (args.Length == 2)
 						{
-							SetRunOnce("NC9BuildDate", m_updateTempDir + @"\Going9Command.exe SetBuildDate " + args[1]);
+							SetRunOnce("NC9BuildDate", "\"" + m_updateTempDir + @"\Going9Command.exe"" SetBuildDate " + args[1]);
 						}
 					}
 					break;
@@ -219,10 +219,10 @@ namespace Going9Command
 				case "WReg_UDSpecialPatch":
 					if (SetRunOnce("", ""))
 					{
-						SetRunOnce("0_UDSpecialPatch", m_updateTempDir + @"\Going9Command.exe UpdateSpecialPatch");
+						SetRunOnce("0_UDSpecialPatch", "\"" + m_updateTempDir + @"\Going9Command.exe"" UpdateSpecialPatch");
 						if (args.Length == 2)
 						{
-							SetRunOnce("NC9BuildDate", m_updateTempDir + @"\Going9Command.exe SetBuildDate " + args[1]);
+							SetRunOnce("NC9BuildDate", "\"" + m_updateTempDir + @"\Going9Command.exe"" SetBuildDate " + args[1]);
 						}
 					}
 					break;
@@ -425,8 +425,6 @@ namespace Going9Command
 		/// <param name="szDllName">DLL name</param>
 		public static void RegComDll(bool reg, string szDllName)
 		{
-			// regsvr32 is started without waiting for it to finish, unlike the other helpers, so
-			// the next step can begin before registration is done.
 			if (File.Exists(szDllName))
 			{
 				try
@@ -438,6 +436,7 @@ namespace Going9Command
 					// here.
 					m_RegComDllProcess.StartInfo.Arguments = (reg) ? (" /s \"" + szDllName +"\"") : (" /s/u \"" + szDllName +"\"");
 					m_RegComDllProcess.Start();
+					m_RegComDllProcess.WaitForExit();
 				}
 				catch(Exception exc) 
 				{
@@ -669,7 +668,7 @@ namespace Going9Command
 
 			// This runs even when the reorder fails, so "1" is always overwritten.
 			rkKLP.SetValue("1", v2);
-			rkUser.Close();
+			rkKLP.Close();
 		}
 
 		static void AddShortcut()

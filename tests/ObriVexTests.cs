@@ -140,6 +140,13 @@ namespace Going9.Tests
             long stamp = long.Parse(Rows(db, "SELECT timestamp FROM uddTable WHERE uddkey = 'cd'"));
             Assert.InRange(stamp, before - 1, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1);
             Assert.Contains("失敗行數為:\t第 5 行", File.ReadAllText(PathOf("phrase_ImportLog.txt")));
+
+            // A backup named in capitals keeps its text; the log goes beside it.
+            string upper = PathOf("more.TXT");
+            File.WriteAllText(upper, "<!--Going9PhraseBackUp-Begin-->\nef\tagain\nbroken line\n");
+            Assert.False(new Dialogs(upper).Answer(() => new ImportUserPhrase(db).ImportTextFile()));
+            Assert.StartsWith("<!--Going9PhraseBackUp-Begin-->", File.ReadAllText(upper));
+            Assert.Contains("失敗行數為:\t第 3 行", File.ReadAllText(PathOf("more_ImportLog.txt")));
         }
 
         [Fact]

@@ -29,18 +29,19 @@ namespace ObriVex {
         /// </summary>
         public bool KillProcess(int pid) {
             try {
-                Process pro = Process.GetProcessById(pid);
-                if (pro == null)
-                    return false;
+                using (Process pro = Process.GetProcessById(pid)) {
+                    if (pro == null)
+                        return false;
 
-                //檢查是否我們等待的process已經正常關閉自己，沒有的話我們強制kill它
-                if (!pro.CloseMainWindow()) {
-                    // CloseMainWindow returns false when the process has no main window to send
-                    // the close message to, so there is nothing to wait for.
-                    pro.Kill();
-                } else if (!pro.WaitForExit(5000)) {
-                    // Waits at most 5000 ms for a graceful exit before forcing it.
-                    pro.Kill();
+                    //檢查是否我們等待的process已經正常關閉自己，沒有的話我們強制kill它
+                    if (!pro.CloseMainWindow()) {
+                        // CloseMainWindow returns false when the process has no main window to send
+                        // the close message to, so there is nothing to wait for.
+                        pro.Kill();
+                    } else if (!pro.WaitForExit(5000)) {
+                        // Waits at most 5000 ms for a graceful exit before forcing it.
+                        pro.Kill();
+                    }
                 }
             } catch (Exception) {
                 return false;
@@ -106,7 +107,7 @@ namespace ObriVex {
             var processes = new List<ProcessDetail>();
 
             //檢查目標process是否有運行
-            foreach (Process p in Process.GetProcesses()) {
+            foreach (Process p in Process.GetProcesses()) using (p) {
                 bool result = false;
                 string moduleName = "";
                 try {

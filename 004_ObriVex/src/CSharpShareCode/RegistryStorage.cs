@@ -128,7 +128,7 @@ namespace CSharpShareCode {
             // created and reopened with write access before the value is set.
             using ( readKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true ) ) {
                 if ( readKey == null ) {
-                    m_rootKey.CreateSubKey( @"SOFTWARE\SelreLix\Going9" );
+                    m_rootKey.CreateSubKey( @"SOFTWARE\SelreLix\Going9" ).Close();
                     readKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true );
                 }
                 // The value is always stored as a registry string, even for integers, which is why
@@ -136,6 +136,7 @@ namespace CSharpShareCode {
                 readKey.SetValue( key, value );
                 // Flush pushes the change to the registry before the key is closed.
                 readKey.Flush();
+                readKey.Close();
             }
 
         }
@@ -218,14 +219,13 @@ namespace CSharpShareCode {
         private string LoadRegistryString( string key ) {
             string str = "";
             try {
-                using ( RegistryKey readKey = m_rootKey ) {
-                    using ( RegistryKey writeKey = readKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", RegistryKeyPermissionCheck.ReadSubTree ) ) {
-                        // A missing value comes back as "" and is then rejected as empty, so
-                        // missing and empty values both surface as the same exception. If the
-                        // branch does not exist, writeKey is null and the failure is caught below.
-                        str = writeKey.GetValue( key, "" ).ToString();
-                        writeKey.Close();
-                    }
+                RegistryKey readKey = m_rootKey;
+                using ( RegistryKey writeKey = readKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", RegistryKeyPermissionCheck.ReadSubTree ) ) {
+                    // A missing value comes back as "" and is then rejected as empty, so
+                    // missing and empty values both surface as the same exception. If the
+                    // branch does not exist, writeKey is null and the failure is caught below.
+                    str = writeKey.GetValue( key, "" ).ToString();
+                    writeKey.Close();
                 }
                 if ( str.Length == 0 )
                     throw new ApplicationException( "Got an empty value of registry key [" + key + "]." );

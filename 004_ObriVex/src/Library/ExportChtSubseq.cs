@@ -64,8 +64,8 @@ namespace ObriVex.Library
                                 // The rows are not read, and the whole database file is copied as
                                 // it is.
                                 cmd.CommandText = "SELECT keystroke, text, ime FROM ChineseSeq";
-                                SQLiteDataReader sReader =
-                                    cmd.ExecuteReader();
+                                using (SQLiteDataReader sReader =
+                                    cmd.ExecuteReader())
 
                                 if (sReader.HasRows)
                                 {

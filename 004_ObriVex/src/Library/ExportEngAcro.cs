@@ -48,7 +48,7 @@ namespace ObriVex.Library
                             using (SQLiteCommand command = conn.CreateCommand())
                             {
                                 command.CommandText = "SELECT seq, word FROM Acronym";
-                                SQLiteDataReader rd = command.ExecuteReader();
+                                using (SQLiteDataReader rd = command.ExecuteReader())
                                 // HasRows only checks that the Acronym table is not empty; the
                                 // selected columns are never read.
                                 if (rd.HasRows)

@@ -36,7 +36,7 @@ namespace ObriVex.Library {
                                 // The query only tests whether SubSeq has rows. The values it
                                 // reads are never used.
                                 cmd.CommandText = "SELECT seq, word FROM SubSeq";
-                                SQLiteDataReader reader = cmd.ExecuteReader();
+                                using (SQLiteDataReader reader = cmd.ExecuteReader())
                                 if (reader.HasRows) {
                                     // Overwrites the chosen file. The save dialog has already
                                     // asked the user to confirm an overwrite.

@@ -40,7 +40,7 @@ namespace ObriVex.Library {
                                     dbCon.Open();
                                     using (SQLiteCommand cmd = dbCon.CreateCommand()) {
                                         cmd.CommandText = "SELECT keystrokes, pattern FROM profile WHERE isCustom = 1";
-                                        SQLiteDataReader reader = cmd.ExecuteReader();
+                                        using (SQLiteDataReader reader = cmd.ExecuteReader())
                                         if (reader.HasRows) {
                                             textUserDict.AppendLine(m_docUDicIndicator);
                                             while (reader.Read())

@@ -62,7 +62,7 @@ namespace ObriVex.Library
                                     using (SQLiteCommand cmd = conn.CreateCommand())
                                     {
                                         cmd.CommandText = "SELECT uddkey, uddtext FROM uddTable";
-                                        SQLiteDataReader rdr = cmd.ExecuteReader();
+                                        using (SQLiteDataReader rdr = cmd.ExecuteReader())
                                         if (rdr.HasRows)
                                         {
                                             //片語匯出開始

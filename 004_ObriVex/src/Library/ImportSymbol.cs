@@ -286,14 +286,14 @@ namespace ObriVex.Library
                         if (exp.Message.Equals("部分匯入失敗"))
                         {
                             new Utility().WriteToUserImportErrLog("匯入符號表", SearchOpenFileDialog.FileName, updateRecordCount, insertRecordCount, errorRecordCount, errString);
-                            // The log path shown and opened is the chosen file name with ".txt"
-                            // replaced, e.g. "Going9Backup_Symbol.txt" becomes
+                            // The log path shown and opened is the chosen file name with its
+                            // extension replaced, e.g. "Going9Backup_Symbol.txt" becomes
                             // "Going9Backup_Symbol_ImportLog.txt".
-                            DialogResult isOpenFileMsgBox = MessageBox.Show("有 " + errorRecordCount.ToString() + " 筆資料因格式不正確，尚未匯入，詳細描述請檢視匯入記錄檔 " + SearchOpenFileDialog.FileName.Replace(".txt", "_ImportLog.txt") + " \n\n 是否要立即檢視匯入記錄檔?", "備註:", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                            DialogResult isOpenFileMsgBox = MessageBox.Show("有 " + errorRecordCount.ToString() + " 筆資料因格式不正確，尚未匯入，詳細描述請檢視匯入記錄檔 " + Path.ChangeExtension(SearchOpenFileDialog.FileName, null) + "_ImportLog.txt \n\n 是否要立即檢視匯入記錄檔?", "備註:", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                             if (isOpenFileMsgBox == DialogResult.Yes)
                             {
-                                if (File.Exists(SearchOpenFileDialog.FileName.Replace(".txt", "_ImportLog.txt")))
-                                    Process.Start("notepad.exe", SearchOpenFileDialog.FileName.Replace(".txt", "_ImportLog.txt"));
+                                if (File.Exists(Path.ChangeExtension(SearchOpenFileDialog.FileName, null) + "_ImportLog.txt"))
+                                    Process.Start("notepad.exe", Path.ChangeExtension(SearchOpenFileDialog.FileName, null) + "_ImportLog.txt");
                             }
                         }
                         else

@@ -239,16 +239,16 @@ namespace ObriVex.Library
                                 if (ex.Message.Equals("部分匯入失敗"))
                                 {
                                     new Utility().WriteToUserImportErrLog("匯入片語", f.FileName, added, skip, faulted,faultLine);
-                                    // The log path is derived by replacing ".txt" in the chosen
-                                    // path, e.g. "a.txt" becomes "a_ImportLog.txt"; this name must
+                                    // The log path is derived by replacing the chosen path's
+                                    // extension, e.g. "a.txt" becomes "a_ImportLog.txt"; this name must
                                     // match what WriteToUserImportErrLog writes for the existence
                                     // check to find it.
-                                    DialogResult result = MessageBox.Show("有 " + faulted.ToString() + " 筆資料因格式不正確，尚未匯入，詳細描述請檢視匯入記錄檔 " + f.FileName.Replace(".txt", "_ImportLog.txt") + " \n\n 是否要立即檢視匯入記錄檔?", "備註:", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                    DialogResult result = MessageBox.Show("有 " + faulted.ToString() + " 筆資料因格式不正確，尚未匯入，詳細描述請檢視匯入記錄檔 " + Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt \n\n 是否要立即檢視匯入記錄檔?", "備註:", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                     if (result == DialogResult.Yes)
                                     {
-                                        if (File.Exists(f.FileName.Replace(".txt", "_ImportLog.txt")))
+                                        if (File.Exists(Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt"))
                                         {
-                                            System.Diagnostics.Process process = System.Diagnostics.Process.Start("notepad.exe", f.FileName.Replace(".txt", "_ImportLog.txt"));
+                                            System.Diagnostics.Process process = System.Diagnostics.Process.Start("notepad.exe", Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt");
                                         }
                                     }
                                 }

@@ -13,7 +13,7 @@ namespace ObriVex.Library {
         /// </summary>
         public void WriteToUserImportErrLog(string actionName, string importSource, int successCount, int duplicateCount, int failedCount, string errLineNums) {
             try {
-                using (System.IO.StreamWriter file = new System.IO.StreamWriter(importSource.Replace(".txt", "_ImportLog.txt"), false, System.Text.Encoding.UTF8)) {
+                using (System.IO.StreamWriter file = new System.IO.StreamWriter(Path.ChangeExtension(importSource, null) + "_ImportLog.txt", false, System.Text.Encoding.UTF8)) {
                     file.WriteLine("執行動作:\t" + actionName);
                     file.WriteLine("檔案來源:\t" + importSource);
                     file.WriteLine("日期:\t\t" + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
@@ -25,7 +25,7 @@ namespace ObriVex.Library {
             }
             catch (Exception ex) {
                 CSharpShareCode.FileLogController.WriteToErrLog("UserDicEditor.WriteToUserImportErrLog", ex);
-                MessageBox.Show(actionName + "錯誤記錄檔無法成功寫入到: " + importSource.Replace(".txt", "_ImportLog.txt") + "\n請稍候再試一次，謝謝。", "錯誤",
+                MessageBox.Show(actionName + "錯誤記錄檔無法成功寫入到: " + Path.ChangeExtension(importSource, null) + "_ImportLog.txt\n請稍候再試一次，謝謝。", "錯誤",
                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }

@@ -143,6 +143,22 @@ namespace Going9.Tests
             }
         }
 
+        [Fact]
+        public void Update_WhoseComponentFailsReportsAnErrorAndRestoresTheRecord()
+        {
+            using (var box = Machine())
+            {
+                Directory.Delete(box.TempDir);
+                File.WriteAllText(box.TempDir, "not a folder");
+
+                string output = Updater(box, "update,close");
+
+                Assert.Contains("| 發生未預期的錯誤，請稍後再試。", output);
+                Assert.Equal(Base + "\r\n", UpdateFile(box, "UpdateRecord.log"));
+                Assert.Null(UpdateFile(box, "UpdateRecord.log.bak"));
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

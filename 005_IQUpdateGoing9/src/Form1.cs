@@ -429,6 +429,9 @@ namespace IQUpdateGoing9
             catch (Exception ex)
             {
                 Go9Util.ErrorLogController.WriteToHiddenSysErrLog("IQUpdateGoing9.UpdateProcess", ex);
+                // A timeout aborts this thread and reports itself; any other failure ends the wait.
+                if (!(ex is System.Threading.ThreadAbortException))
+                    szResult = "_ERROR";
             }
         }
 
@@ -474,11 +477,12 @@ namespace IQUpdateGoing9
         {
             try
             {
-                RebootPromptDlg cFrm = new RebootPromptDlg();
-
-                if (DialogResult.Yes == cFrm.ShowDialog())
+                using (RebootPromptDlg cFrm = new RebootPromptDlg())
                 {
-                    Go9.RebootNow();
+                    if (DialogResult.Yes == cFrm.ShowDialog())
+                    {
+                        Go9.RebootNow();
+                    }
                 }
             }
             catch (Exception ex)
@@ -576,6 +580,7 @@ namespace IQUpdateGoing9
                         }
                         #endregion
                     }
+                    runonce.Close();
                 }
                 catch (Exception ex)
                 {

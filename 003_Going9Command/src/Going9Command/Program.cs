@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Diagnostics;
-using System.Globalization;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using Ini;
@@ -89,11 +88,11 @@ namespace Going9Command
 					break;
 
 				case "RegCOMDll" :
-					RegComDll(true, (args[1]).ToString(CultureInfo.InvariantCulture));
+					RegComDll(true, args[1]);
 					break;
 
 				case "UnRegCOMDll" :
-					RegComDll(false, (args[1]).ToString(CultureInfo.InvariantCulture));
+					RegComDll(false, args[1]);
 					break;
 
 				case "MoveFile":
@@ -709,8 +708,6 @@ namespace Going9Command
 				{
 					if (File.Exists(Path.Combine(m_updateTempDir, "Going9 Quick Start.lnk")))
 					{
-						strCheckGOProPath = Path.Combine(szPath.ToString(), "Going Input 9 Professional");
-
 						File.Copy(Path.Combine(m_updateTempDir, "Going9 Quick Start.lnk"), Path.Combine(strCheckGOProPath, "Going9 Quick Start.lnk"), true);
 						File.Copy(Path.Combine(m_updateTempDir, "Going9 Quick Start.lnk"), Path.Combine(szPublicDesktopPath.ToString(), "Going9 Quick Start.lnk"), true);
 					}

@@ -50,9 +50,9 @@ namespace CSharpShareCode {
         /// Load a string value from register.
         /// </summary>
         /// <param name="key">The register key name.</param>
-        /// <param name="defaultInt">the default value.</param>
+        /// <param name="defaultString">the default value.</param>
         /// <returns>The string value.</returns>
-        string LoadString(string key, string defaultInt);
+        string LoadString(string key, string defaultString);
 
         /// <summary>
         /// Save string value to register.
@@ -123,20 +123,20 @@ namespace CSharpShareCode {
         /// <param name="value">The accessing value.</param>
         public void SaveString( string key, string value ) {
 
-            RegistryKey readKey;
+            RegistryKey writeKey;
             // OpenSubKey returns null when the branch is absent on first use. The branch is then
             // created and reopened with write access before the value is set.
-            using ( readKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true ) ) {
-                if ( readKey == null ) {
+            using ( writeKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true ) ) {
+                if ( writeKey == null ) {
                     m_rootKey.CreateSubKey( @"SOFTWARE\SelreLix\Going9" ).Close();
-                    readKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true );
+                    writeKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", true );
                 }
                 // The value is always stored as a registry string, even for integers, which is why
                 // loading parses the text back.
-                readKey.SetValue( key, value );
+                writeKey.SetValue( key, value );
                 // Flush pushes the change to the registry before the key is closed.
-                readKey.Flush();
-                readKey.Close();
+                writeKey.Flush();
+                writeKey.Close();
             }
 
         }
@@ -181,19 +181,19 @@ namespace CSharpShareCode {
         ///<returns>The integer value.</returns>
         private int LoadRegistryInteger( string key ) {
             string str = "";
-            int defaultInt = 0;
+            int intValue = 0;
             try {
                 str = LoadRegistryString( key );
                 if ( str.Length == 0 )
                     throw new ApplicationException( "Got an empty value of registry key [" + key + "]." );
                 // Non-numeric text or a value outside the Int32 range throws here and reaches the
                 // caller as the wrapped exception.
-                defaultInt = Int32.Parse( str );
+                intValue = Int32.Parse( str );
             } catch ( Exception ex ) {
                 Trace.WriteLine( ex.Message );
                 throw new ApplicationException( "Cannot open registry key [" + key + "].", ex );
             }
-            return defaultInt;
+            return intValue;
         }
 
         /// <summary>
@@ -219,13 +219,12 @@ namespace CSharpShareCode {
         private string LoadRegistryString( string key ) {
             string str = "";
             try {
-                RegistryKey readKey = m_rootKey;
-                using ( RegistryKey writeKey = readKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", RegistryKeyPermissionCheck.ReadSubTree ) ) {
+                using ( RegistryKey readKey = m_rootKey.OpenSubKey( @"SOFTWARE\SelreLix\Going9", RegistryKeyPermissionCheck.ReadSubTree ) ) {
                     // A missing value comes back as "" and is then rejected as empty, so
                     // missing and empty values both surface as the same exception. If the
-                    // branch does not exist, writeKey is null and the failure is caught below.
-                    str = writeKey.GetValue( key, "" ).ToString();
-                    writeKey.Close();
+                    // branch does not exist, readKey is null and the failure is caught below.
+                    str = readKey.GetValue( key, "" ).ToString();
+                    readKey.Close();
                 }
                 if ( str.Length == 0 )
                     throw new ApplicationException( "Got an empty value of registry key [" + key + "]." );

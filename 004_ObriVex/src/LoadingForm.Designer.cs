@@ -62,7 +62,7 @@ namespace ObriVex
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "資料載入中 請稍候...";
             this.TopMost = true;
-            this.Load += new System.EventHandler(this.SecurityDataVerifier_Load);
+            this.Load += new System.EventHandler(this.LoadingForm_Load);
             this.ResumeLayout(false);
 
         }

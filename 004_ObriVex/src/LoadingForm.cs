@@ -40,7 +40,7 @@ namespace ObriVex
             m_isWaitClose = true;
         }
 
-        private void SecurityDataVerifier_Load(object sender, EventArgs e)
+        private void LoadingForm_Load(object sender, EventArgs e)
         {
             tProgress.Start();
         }

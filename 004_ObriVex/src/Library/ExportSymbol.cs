@@ -25,10 +25,8 @@ namespace ObriVex.Library {
         }
 
         public override void ExportTextFile() {
-            string sourceGub = m_targetDBPath;
-            if (File.Exists(sourceGub)) {
-                string sourceConnection = "Data Source=" + sourceGub;
-                StringBuilder insertSymbol = new StringBuilder();
+            string sourceDB = m_targetDBPath;
+            if (File.Exists(sourceDB)) {
                 int currentCount = 0;
                 SaveFileDialog saveFileDialog = new SaveFileDialog {
                     Filter = "txt files (*.txt)|*.txt",
@@ -41,9 +39,8 @@ namespace ObriVex.Library {
                 if(saveFileDialog.ShowDialog() == DialogResult.OK) {
 
                     try {
-                        // The database file is read as UTF-8 text, not opened through SQLite; the
-                        // connection string is not used.
-                        using(var sr = new StreamReader(sourceGub, Encoding.UTF8)) {
+                        // The database file is read as UTF-8 text, not opened through SQLite.
+                        using(var sr = new StreamReader(sourceDB, Encoding.UTF8)) {
                             string line = "";
                             using (var sw = new StreamWriter(saveFileDialog.FileName, false, Encoding.UTF8)) {
                                 sw.WriteLine(m_docSymbolIndicator);

@@ -20,9 +20,9 @@ namespace ObriVex.Library {
         }
 
         public override bool ImportTextFile() {
-            string targetGub = m_targetDBPath;
-            if(File.Exists(targetGub)) {
-                string targetConnection = "Data Source=" + targetGub;
+            string targetDB = m_targetDBPath;
+            if(File.Exists(targetDB)) {
+                string targetConnection = "Data Source=" + targetDB;
                 DataTable tarEngSubseqTable = new DataTable();
                 DataTable srcEngSubseqTable = new DataTable();
                 SQLiteDataAdapter tarSQAdapter;
@@ -56,11 +56,11 @@ namespace ObriVex.Library {
                             }
                         }
 
-                        string tarFilePath = openFileDialog.FileName;
+                        string srcFilePath = openFileDialog.FileName;
 
                         // A file that is not SQLite, or has no SubSeq table, fails here and is
                         // reported as not a valid backup.
-                        using(var srcConnection = new SQLiteConnection("Data Source=" + tarFilePath)) {
+                        using(var srcConnection = new SQLiteConnection("Data Source=" + srcFilePath)) {
                             try {
                                 srcConnection.Open();
 

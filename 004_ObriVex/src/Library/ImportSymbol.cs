@@ -28,30 +28,28 @@ namespace ObriVex.Library
         /// </summary>
         public override bool ImportTextFile()
         {
-            string[] allSourceContentDataField;
-            string[] unSpiltedKeyWord;
+            string[] rowFields;
+            string[] splitKeyWords;
             bool hasTargetContent;
             int updateRecordCount = 0;
             int insertRecordCount = 0;
             int errorRecordCount = 0;
-            int rescIndex = 0;
-            bool isBlankDB;
+            int lineIndex = 0;
+            bool isFirstRow;
             bool success = false;
             if (File.Exists(m_targetDBPath))
             {
-                string targetConnectStr = "Data Source=" + m_targetDBPath;
                 // The backup is taken before anything is read, so the catch below can restore it.
                 // Replace swaps every ".tbl" in the path, not just the extension.
                 File.Copy(m_targetDBPath, m_targetDBPath.Replace(".tbl", ".bak"), true);
-                List<string[]> hasSourceList = new List<string[]>();
-                List<string[]> allSourceList = new List<string[]>();
+                List<string[]> targetRowList = new List<string[]>();
+                List<string[]> sourceRowList = new List<string[]>();
                 string source = "";
                 string targetBPMPart = "";
                 string targetContent = "";
-                string[] targetContentList = null;
                 string errString = "";
                 hasTargetContent = false;
-                bool isDirFirstData = true;
+                bool isFirstLine = true;
                 OpenFileDialog SearchOpenFileDialog = new OpenFileDialog();
                 SearchOpenFileDialog.Filter = "txt files (*.txt)|*.txt";
                 SearchOpenFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
@@ -91,30 +89,29 @@ namespace ObriVex.Library
                                     {
                                         targetContent = targetContent.Remove(targetContent.IndexOf("\t"), 1);
                                     }
-                                    unSpiltedKeyWord = targetContent.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                                    splitKeyWords = targetContent.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                     targetContent = "";
                                     // Content made only of spaces or tabs leaves no words and is
                                     // rejected.
-                                    if (unSpiltedKeyWord.Length <= 0)
+                                    if (splitKeyWords.Length <= 0)
                                     {
                                         throw (new Exception("資料格式錯誤"));
                                     }
-                                    string tmpCheckStr = targetBPMPart.Trim() + "\t";
-                                    foreach (string unSpiltedKeyWordstr in unSpiltedKeyWord)
+                                    foreach (string keyWord in splitKeyWords)
                                     {
-                                        targetContent += unSpiltedKeyWordstr + " ";
-                                        if (unSpiltedKeyWordstr.Length < 1)
+                                        targetContent += keyWord + " ";
+                                        if (keyWord.Length < 1)
                                         {
                                             throw (new Exception("資料格式錯誤"));
                                         }
                                     }
 
 
-                                    allSourceContentDataField = new string[2];
-                                    allSourceContentDataField.SetValue(targetBPMPart, 0);
-                                    allSourceContentDataField.SetValue(targetContent, 1);
+                                    rowFields = new string[2];
+                                    rowFields.SetValue(targetBPMPart, 0);
+                                    rowFields.SetValue(targetContent, 1);
 
-                                    hasSourceList.Add(allSourceContentDataField);
+                                    targetRowList.Add(rowFields);
                                 }
                             }
                         }
@@ -132,15 +129,15 @@ namespace ObriVex.Library
                                     // Counted before the blank-line check, so the index is the
                                     // 1-based physical line number, including the indicator and
                                     // blank lines.
-                                    rescIndex++;
+                                    lineIndex++;
                                     source = sr.ReadLine();
                                     if (!string.IsNullOrEmpty(source))
                                     {
-                                        if (isDirFirstData)
+                                        if (isFirstLine)
                                         {
                                             if (source.Equals(m_docSymbolIndicator))
                                             {
-                                                isDirFirstData = false;
+                                                isFirstLine = false;
                                                 continue;
                                             }
                                             else
@@ -166,32 +163,31 @@ namespace ObriVex.Library
                                             {
                                                 targetContent = targetContent.Remove(targetContent.IndexOf("\t"), 1);
                                             }
-                                            unSpiltedKeyWord = targetContent.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                                            splitKeyWords = targetContent.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                             targetContent = "";
-                                            if (unSpiltedKeyWord.Length <= 0)
+                                            if (splitKeyWords.Length <= 0)
                                             {
                                                 throw (new Exception("資料格式錯誤"));
                                             }
-                                            string tmpCheckStr = targetBPMPart.Trim() + "\t";
-                                            foreach (string unSpiltedKeyWordstr in unSpiltedKeyWord)
+                                            foreach (string keyWord in splitKeyWords)
                                             {
-                                                targetContent += unSpiltedKeyWordstr + " ";
-                                                if (unSpiltedKeyWordstr.Length < 1)
+                                                targetContent += keyWord + " ";
+                                                if (keyWord.Length < 1)
                                                 {
                                                     throw (new Exception("資料格式錯誤"));
                                                 }
                                             }
-                                            allSourceContentDataField = new string[2];
-                                            allSourceContentDataField.SetValue(targetBPMPart, 0);
-                                            allSourceContentDataField.SetValue(targetContent, 1);
-                                            allSourceList.Add(allSourceContentDataField);
+                                            rowFields = new string[2];
+                                            rowFields.SetValue(targetBPMPart, 0);
+                                            rowFields.SetValue(targetContent, 1);
+                                            sourceRowList.Add(rowFields);
                                         }
-                                        isDirFirstData = false;
+                                        isFirstLine = false;
                                     }
                                 }
                                 catch (Exception)
                                 {
-                                    errString += rescIndex + " ";
+                                    errString += lineIndex + " ";
                                     errorRecordCount++;
                                 }
                             }
@@ -200,15 +196,15 @@ namespace ObriVex.Library
 
                         // With an empty live table, rows are appended without matching, so a key
                         // repeated in the import file produces repeated rows.
-                        if (hasSourceList.Count==0)
+                        if (targetRowList.Count==0)
                         {
-                            foreach (string[] sourceRescRow in allSourceList)
+                            foreach (string[] sourceRow in sourceRowList)
                             {
-                                allSourceContentDataField = new string[2];
-                                allSourceContentDataField.SetValue(sourceRescRow[0].ToString(), 0);
-                                allSourceContentDataField.SetValue(sourceRescRow[1].ToString(), 1);
+                                rowFields = new string[2];
+                                rowFields.SetValue(sourceRow[0], 0);
+                                rowFields.SetValue(sourceRow[1], 1);
 
-                                hasSourceList.Add(allSourceContentDataField);
+                                targetRowList.Add(rowFields);
                                 // This count covers both new keys and changed contents, and it is
                                 // the number shown as added.
                                 updateRecordCount++;
@@ -216,22 +212,22 @@ namespace ObriVex.Library
                         }
                         else
                         {
-                            foreach (string[] sourceRescRow in allSourceList)
+                            foreach (string[] sourceRow in sourceRowList)
                             {
                                 hasTargetContent = false;
                                 // Only the first live row with the same key is updated. Rows added
                                 // earlier in this loop are searched too, so a later duplicate in
                                 // the import file overwrites an earlier one.
-                                foreach (string[] targetRescRow in hasSourceList)
+                                foreach (string[] targetRow in targetRowList)
                                 {
-                                    if (sourceRescRow[0].Equals(targetRescRow[0]))
+                                    if (sourceRow[0].Equals(targetRow[0]))
                                     {
-                                        if (!targetRescRow[1].Equals(sourceRescRow[1]))
+                                        if (!targetRow[1].Equals(sourceRow[1]))
                                         {
                                             updateRecordCount++;
                                         }
 
-                                        targetRescRow[1] = sourceRescRow[1];
+                                        targetRow[1] = sourceRow[1];
                                         hasTargetContent = true;
                                         break;
                                     }
@@ -240,11 +236,11 @@ namespace ObriVex.Library
                                 // order.
                                 if (!hasTargetContent)
                                 {
-                                    allSourceContentDataField = new string[2];
-                                    allSourceContentDataField.SetValue(sourceRescRow[0].ToString(), 0);
-                                    allSourceContentDataField.SetValue(sourceRescRow[1].ToString(), 1);
+                                    rowFields = new string[2];
+                                    rowFields.SetValue(sourceRow[0], 0);
+                                    rowFields.SetValue(sourceRow[1], 1);
 
-                                    hasSourceList.Add(allSourceContentDataField);
+                                    targetRowList.Add(rowFields);
                                     updateRecordCount++;
                                 }
                             }
@@ -254,18 +250,18 @@ namespace ObriVex.Library
                         // with no newline after the last row.
                         using (StreamWriter writer = new StreamWriter(m_targetDBPath, false, Encoding.UTF8))
                         {
-                            isBlankDB = true;
-                            foreach (string[] insertTargetList in hasSourceList)
+                            isFirstRow = true;
+                            foreach (string[] targetRow in targetRowList)
                             {
-                                if (isBlankDB)
+                                if (isFirstRow)
                                 {
-                                    writer.Write(insertTargetList[0].ToString() + "\t" + insertTargetList[1].ToString());
+                                    writer.Write(targetRow[0] + "\t" + targetRow[1]);
                                 }
                                 else
                                 {
-                                    writer.Write(writer.NewLine + insertTargetList[0].ToString() + "\t" + insertTargetList[1].ToString());
+                                    writer.Write(writer.NewLine + targetRow[0] + "\t" + targetRow[1]);
                                 }
-                                isBlankDB = false;
+                                isFirstRow = false;
                             }
                         }
                         hasTargetContent = false;

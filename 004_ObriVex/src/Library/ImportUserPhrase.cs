@@ -248,7 +248,7 @@ namespace ObriVex.Library
                                     {
                                         if (File.Exists(Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt"))
                                         {
-                                            System.Diagnostics.Process process = System.Diagnostics.Process.Start("notepad.exe", Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt");
+                                            System.Diagnostics.Process.Start("notepad.exe", Path.ChangeExtension(f.FileName, null) + "_ImportLog.txt");
                                         }
                                     }
                                 }

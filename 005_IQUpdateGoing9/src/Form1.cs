@@ -42,9 +42,9 @@ namespace IQUpdateGoing9
             {
                 if (isHaveNewVersion())
                 {
-                    using (NoteUpdateVersion dlgSaveAsExit = new NoteUpdateVersion())
+                    using (NoteUpdateVersion dlgNoteUpdate = new NoteUpdateVersion())
                     {
-                        dlgSaveAsExit.ShowDialog(this);
+                        dlgNoteUpdate.ShowDialog(this);
                     }
                 }
                 Close();
@@ -79,14 +79,14 @@ namespace IQUpdateGoing9
             }
 
             string webFileUrl = "http://" + m_szUpdateURL + "/DelayUpdateRecordLogs/";
-            string DelayFilePath = RegisterInfo.GetBuildDate();
-            if (DelayFilePath.IndexOf(" ") >= 0)
+            string buildDate = RegisterInfo.GetBuildDate();
+            if (buildDate.IndexOf(" ") >= 0)
             {
-                webFileUrl += DelayFilePath.Substring(0, DelayFilePath.IndexOf(" "));
+                webFileUrl += buildDate.Substring(0, buildDate.IndexOf(" "));
             }
             else
             {
-                webFileUrl += DelayFilePath;
+                webFileUrl += buildDate;
             }
 
 
@@ -140,7 +140,7 @@ namespace IQUpdateGoing9
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -161,7 +161,7 @@ namespace IQUpdateGoing9
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -192,7 +192,7 @@ namespace IQUpdateGoing9
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -201,20 +201,20 @@ namespace IQUpdateGoing9
 
         private bool CheckURLFileExist(string urlFile)
         {
-            System.Net.WebRequest requestPic = null;
-            System.Net.WebResponse responsePic = null;
+            System.Net.WebRequest request = null;
+            System.Net.WebResponse response = null;
             try
             {
-                requestPic = System.Net.WebRequest.Create(urlFile);
-                responsePic = requestPic.GetResponse();
+                request = System.Net.WebRequest.Create(urlFile);
+                response = request.GetResponse();
                 return true;
             }
             catch { }
             finally
             {
-                if (responsePic != null) responsePic.Close();
-                responsePic = null;
-                requestPic = null;
+                if (response != null) response.Close();
+                response = null;
+                request = null;
             }
             return false;
         }
@@ -406,10 +406,8 @@ namespace IQUpdateGoing9
 
         private bool CheckInternetConnectState()
         {
-            uint dwFlag = new uint();
-            bool bState = InternetGetConnectedState(ref dwFlag, 0);
-
-            return bState;
+            uint dwFlag = 0;
+            return InternetGetConnectedState(ref dwFlag, 0);
         }
 
         private void UpdateProcess()

@@ -50,7 +50,7 @@ namespace ObriVex.Library
                 bool dbHasData = false; //check if datatable has data
                 // True until the first non-empty line is seen; that line must equal the backup
                 // header, so files without it are rejected before anything is inserted.
-                bool mFileisOriginalBkup = true;
+                bool isFirstLine = true;
                 //開啟檔案
                 OpenFileDialog f = new OpenFileDialog();
                 f.Filter = "txt files (*.txt)|*.txt";
@@ -115,7 +115,7 @@ namespace ObriVex.Library
                                             strLn = sr.ReadLine();
                                             if (!string.IsNullOrEmpty(strLn))
                                             {
-                                                if (mFileisOriginalBkup)
+                                                if (isFirstLine)
                                                 {
                                                     if (!strLn.Equals(m_docPhraseIndicator))
                                                     {
@@ -127,7 +127,7 @@ namespace ObriVex.Library
                                                     }
                                                     else
                                                     {
-                                                        mFileisOriginalBkup = false;
+                                                        isFirstLine = false;
                                                     }
                                                 }
                                                 else if (!String.IsNullOrEmpty(strLn))

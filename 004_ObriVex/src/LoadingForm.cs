@@ -52,7 +52,7 @@ namespace ObriVex
         private void tProgress_Tick(object sender, EventArgs e)
         {
             // 進度條增加
-            if (progBarStatus.Value + 1 > 100)
+            if (progBarStatus.Value + 1 > progBarStatus.Maximum)
             {
                 progBarStatus.Value = 0;
             }
